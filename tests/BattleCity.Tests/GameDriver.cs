@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace BattleCity.Tests
+{
+    /// <summary>
+    /// Hosts the real game in-process: one frame a step, the keyboard held through MonoGame's
+    /// internal Keyboard.SetKeys, private state read by reflection.
+    /// </summary>
+    public sealed class GameDriver : IDisposable
+    {
+        private static readonly MethodInfo SetKeys =
+            typeof(Keyboard).GetMethod("SetKeys", BindingFlags.Static | BindingFlags.NonPublic);
+
+        public readonly BattleCityGame Game;
+
+        public GameDriver()
+        {
+            // The game reads Content/Levels relative to the working directory.
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            Hold();
+            Game = new BattleCityGame();
+            Game.RunOneFrame();
+        }
+
+        public void Hold(params Keys[] keys)
+        {
+            SetKeys.Invoke(null, new object[] { new List<Keys>(keys) });
+        }
+
+        public void Step(int frames = 1)
+        {
+            for (int i = 0; i < frames; i++)
+                Game.RunOneFrame();
+        }
+
+        /// <summary>
+        /// Steps frames until the condition holds or the deadline passes; the rules of 1-5 s need
+        /// real time.
+        /// </summary>
+        public bool StepUntil(Func<bool> condition, double seconds = 10)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.Elapsed.TotalSeconds > seconds)
+                    return false;
+                Game.RunOneFrame();
+            }
+            return true;
+        }
+
+        /// <summary>Holds the keys for one frame, then lets them go for one frame.</summary>
+        public void Press(params Keys[] keys)
+        {
+            Hold(keys);
+            Step();
+            Hold();
+            Step();
+        }
+
+        public static T Get<T>(object target, string name)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null)
+                    return (T)f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        public static void Set(object target, string name, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (f != null)
+                {
+                    f.SetValue(target, value);
+                    return;
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        public void Dispose()
+        {
+            Hold();
+            Game.Dispose();
+        }
+    }
+}
