@@ -387,6 +387,11 @@ namespace BattleCity.GUI
 
         public override void Draw(GameTime gameTime)
         {
+            // The level and player are built on the first Update; a screen shown during another
+            // component's Update is drawn before it, so there is nothing to draw yet.
+            if (gameNotStarted)
+                return;
+
             #region Отрисовка графического интерфейса
             
             //  Фон на графическом интерфейсе

@@ -293,5 +293,16 @@ namespace BattleCity.GameObjects
         {
             IsAlive = false;
         }
+
+        /// <summary>
+        /// As in XNA 4, a disposed object leaves Game.Components: this is how a shot brick, a
+        /// shell, a dead enemy, a taken bonus and a screen are taken off the field.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                Game.Components.Remove(this);
+            base.Dispose(disposing);
+        }
     }
 }

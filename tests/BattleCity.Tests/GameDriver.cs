@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -26,6 +27,9 @@ namespace BattleCity.Tests
             // The game reads Content/Levels relative to the working directory.
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
             Hold();
+            // A disposed game shuts OpenAL down for the whole process; the next one needs it back.
+            typeof(SoundEffect).Assembly.GetType("Microsoft.Xna.Framework.Audio.OpenALSoundController")
+                .GetMethod("EnsureInitialized").Invoke(null, null);
             Game = new BattleCityGame();
             Game.RunOneFrame();
         }
@@ -64,6 +68,25 @@ namespace BattleCity.Tests
             Step();
             Hold();
             Step();
+        }
+
+        /// <summary>
+        /// Enter on PLAY, Space on the stage screen, then steps until the level is built; without
+        /// enemies the level spawns none.
+        /// </summary>
+        public void StartLevel(bool withEnemies = true)
+        {
+            Press(Keys.Enter);
+            if (!withEnemies)
+                Game.newGame.enemiesNumber = 20;
+            Press(Keys.Space);
+            Assert.True(StepUntil(() => Game.newGame.player != null));
+        }
+
+        /// <summary>Steps until the player's tank has left its portal.</summary>
+        public void WaitForPlayer()
+        {
+            Assert.True(StepUntil(() => Get<int>(Game.newGame.player, "_iter") > 151));
         }
 
         public static T Get<T>(object target, string name)
