@@ -300,9 +300,9 @@ namespace BattleCity.GUI
             // A new Random is created on each call and seeded from the clock, so calls made very
             // close together can yield the same bonus.
             Random random = new Random();
-            // Picks one of the first five bonus textures; the index is also passed to Bonus as its
-            // kind, so bonusList order must match the kinds Bonus expects.
-            int pointY = random.Next(0, 5);
+            // Picks one of the six bonus textures; the index is also passed to Bonus as its kind, so
+            // bonusList order must match the kinds Bonus expects.
+            int pointY = random.Next(0, 6);
             Texture2D txt = bonusList[pointY];
 
             Game.Components.Add(new Bonus(Game as BattleCityGame, txt, pointY));

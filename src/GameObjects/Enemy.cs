@@ -870,7 +870,7 @@ namespace BattleCity.GameObjects
             if (!IsAlive && !_desFlag)
             {
                 Die(gameTime);
-                _desFlag = true;
+                _desFlag = !IsAlive;
             }
             if (!IsAlive)
             {

@@ -283,10 +283,11 @@ namespace BattleCity.GameObjects
                 if (Game.Components[i].GetType() == typeof(Wall))
                 {
                     Wall temp = Game.Components[i] as Wall;
-                    // Removing shifts the list down, but the new Stone is appended at the end, so
-                    // the element now at i is the next one and is also checked.
+                    // Removing shifts the list down and the new Stone is appended at the end, so i
+                    // steps back to check the element now at i.
                     Game.Components.Remove(temp);
                     Game.Components.Add(new Stone(Game as BattleCityGame, _walls, new Vector2(temp.SprPosition.X / 16f, temp.SprPosition.Y / 16f)));
+                    i--;
                 }
             }
         }
@@ -305,6 +306,7 @@ namespace BattleCity.GameObjects
                     Stone temp = Game.Components[i] as Stone;
                     Game.Components.Remove(temp);
                     Game.Components.Add(new Wall(Game as BattleCityGame, _walls, new Vector2(temp.SprPosition.X / 16f, temp.SprPosition.Y / 16f)));
+                    i--;
                 }
             }
         }
@@ -455,6 +457,7 @@ namespace BattleCity.GameObjects
             _isSuper = false;
             _flag = false;
             Skill = 0;
+            ShootSpeed = 8f;
         }
 
         private void GodModeOn(GameTime time)

@@ -108,7 +108,8 @@ namespace BattleCity.GameObjects
                     _blockSound.Play();
                     if (Exploded != null)
                         Exploded(this, new EventArgs());
-                    Object.Dispose();
+                    // The other shell explodes too, so that its tank may fire again.
+                    (Object as Rocket).Exploded(Object, new EventArgs());
                     break;
                 }
                 if (Object.GetType() == typeof(Wall))

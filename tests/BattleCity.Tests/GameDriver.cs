@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using BattleCity.GameObjects;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
@@ -87,6 +90,41 @@ namespace BattleCity.Tests
         public void WaitForPlayer()
         {
             Assert.True(StepUntil(() => Get<int>(Game.newGame.player, "_iter") > 151));
+        }
+
+        public List<Enemy> Enemies()
+        {
+            return Game.Components.OfType<Enemy>().ToList();
+        }
+
+        /// <summary>
+        /// Lets the first three enemies spawn, stops further spawns, freezes the three and waits
+        /// until they and the player have left their portals.
+        /// </summary>
+        public List<Enemy> ThreeFrozenEnemies()
+        {
+            Assert.True(StepUntil(() => Enemies().Count == 3));
+            Game.newGame.enemiesNumber = 20;
+            List<Enemy> enemies = Enemies();
+            enemies.ForEach(e => e.Freeze());
+            Assert.True(StepUntil(() => enemies.All(e => e._iter > 305)));
+            WaitForPlayer();
+            return enemies;
+        }
+
+        /// <summary>Puts the tank at a place, facing a way, and has it fire once.</summary>
+        public static void Fire(Tank tank, Vector2 position, Direction direction)
+        {
+            tank.SprPosition = position;
+            Set(tank, "_dir", direction);
+            typeof(Tank).GetMethod("Shoot", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(tank, null);
+        }
+
+        /// <summary>Steps until no shell is on the field.</summary>
+        public void WaitForShells()
+        {
+            Assert.True(StepUntil(() => !Game.Components.OfType<Rocket>().Any(), 3));
+            Step();
         }
 
         public static T Get<T>(object target, string name)
