@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Linq;
 using BattleCity.Classes;
+using BattleCity.GameObjects;
 using BattleCity.GUI;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
@@ -494,9 +496,8 @@ namespace BattleCity
 
             #region HiScore screen
 
-            // levelNumber and newGame.HiScore are passed once, when the screen is built. Later
-            // level changes reach this screen only if HiScoreScreen reads them again from
-            // elsewhere.
+            // levelNumber and newGame.HiScore are passed when the screen is built; NewGameStart hands
+            // every later stage to it through Watch.
             hi = new HiScoreScreen(this, font, hiList, gameSounds, levelNumber, newGame.HiScore);
             // When this screen's time runs out, the game goes either to game over or to the next
             // level.
@@ -519,6 +520,10 @@ namespace BattleCity
         /// </summary>
         private void NewGameStart()
         {
+            // The objects of the stage that is replaced leave the field.
+            foreach (gBaseClass obj in Components.OfType<gBaseClass>().Where(c => !(c is Screen)).ToList())
+                obj.Dispose();
+
             cls = new ChangeLevelScreen(this, stageGui, font, levelNumber);
             // When the level intro screen hides, the game screen is shown and IsInGame turns on.
             // This is what makes P and the pause logic work.
@@ -539,6 +544,8 @@ namespace BattleCity
             newGame.LevelCompleted += OnLevelCompleted;
             newGame.GameOver += OnGameOver;
             Components.Add(newGame);
+            if (hi != null)
+                hi.Watch(newGame, levelNumber);
             // IsStarted stays true from here until the level intro screen hides.
             IsStarted = true;
             // A new level starts without the loss flag. OnHiScoreTimeExpired reads this flag to
@@ -558,9 +565,9 @@ namespace BattleCity
             {
                 menu.Hide();
                 // On the first PLAY, cls and newGame from LoadContent are still unused, so they
-                // are reused. After at least one level has been played, both are built again so
-                // the new level number reaches them.
-                if (levelNumber > 1)
+                // are reused. After a game over or once past the first level, both are built again
+                // so the new level number and a new stage reach them.
+                if (levelNumber > 1 || isGameOver)
                 {
                     NewGameStart();
                 }
@@ -699,6 +706,12 @@ namespace BattleCity
             {
                 // levelNumber is a byte. After 255 it wraps to 0.
                 levelNumber++;
+                // With no file for the next level the whole game is finished.
+                if (!System.IO.File.Exists("Content/Levels/" + levelNumber + ".txt"))
+                {
+                    finishScreen.Show();
+                    return;
+                }
                 // The next level skips the intro screen: the new GameScreen is shown directly.
                 NewGameStart();
                 newGame.Show();

@@ -30,6 +30,15 @@ namespace BattleCity.GUI
             _background = back;
         }
 
+        /// <summary>
+        /// Each showing starts the three seconds anew.
+        /// </summary>
+        protected override void OnEnabledChanged(object sender, EventArgs args)
+        {
+            _time = 0;
+            base.OnEnabledChanged(sender, args);
+        }
+
         public override void Update(GameTime gameTime)
         {
             _time += gameTime.ElapsedGameTime.TotalSeconds;

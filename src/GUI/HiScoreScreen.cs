@@ -66,11 +66,28 @@ namespace BattleCity.GUI
             _total = sList[1];
 
             _HiScore = hiscore;
+            Watch(game.newGame, number);
+        }
+
+        /// <summary>
+        /// Shows and tallies this stage when it ends.
+        /// </summary>
+        public void Watch(GameScreen stage, byte number)
+        {
             _LevelNumber = number;
             // Both game-over and stage-complete run the same tally, so the screen is filled
             // whichever way the stage ends.
-            game.newGame.GameOver += new EventHandler(PrepaireList);
-            game.newGame.LevelCompleted += new EventHandler(PrepaireList);
+            stage.GameOver += new EventHandler(PrepaireList);
+            stage.LevelCompleted += new EventHandler(PrepaireList);
+        }
+
+        /// <summary>
+        /// Each showing starts the five seconds anew.
+        /// </summary>
+        protected override void OnEnabledChanged(object sender, EventArgs args)
+        {
+            _time = 0;
+            base.OnEnabledChanged(sender, args);
         }
 
         private void PrepaireList(object sender, EventArgs e)
