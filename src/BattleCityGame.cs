@@ -632,6 +632,8 @@ namespace BattleCity
                     newGame.Hide();
                     menu.Show();
                     IsInGame = false;
+                    // P works only in a level, so a pause left on here would stop the menu's screens.
+                    isPaused = false;
                 }
             }
 
@@ -707,7 +709,7 @@ namespace BattleCity
                 // levelNumber is a byte. After 255 it wraps to 0.
                 levelNumber++;
                 // With no file for the next level the whole game is finished.
-                if (!System.IO.File.Exists("Content/Levels/" + levelNumber + ".txt"))
+                if (!System.IO.File.Exists(string.Format("Content/Levels/{0}.txt", levelNumber)))
                 {
                     finishScreen.Show();
                     return;

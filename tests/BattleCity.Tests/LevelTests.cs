@@ -166,6 +166,8 @@ namespace BattleCity.Tests
                 Me player = d.Game.newGame.player;
                 GameScreen level = d.Game.newGame;
 
+                // Escape from a paused level.
+                d.Press(Keys.P);
                 d.Press(Keys.Escape);
                 Assert.True(d.Game.menu.Visible);
                 Assert.False(level.Visible || d.Game.IsInGame);
