@@ -99,13 +99,13 @@ namespace BattleCity.Tests
             GameDriver.Set(target, timer, GameDriver.Get<double>(target, timer) - seconds);
         }
 
-        private static Vector2[] RingCells = {
+        private static readonly Vector2[] RingCells = {
             new Vector2(176, 368), new Vector2(192, 368), new Vector2(208, 368), new Vector2(224, 368),
             new Vector2(176, 384), new Vector2(224, 384), new Vector2(176, 400), new Vector2(224, 400) };
 
-        private static bool RingIs<T>(GameDriver d)
+        private static bool RingIs<T>(GameDriver d) where T : gBaseClass
         {
-            return RingCells.All(c => d.Game.Components.OfType<T>().Count(o => ((gBaseClass)(object)o).SprPosition == c) == 1);
+            return RingCells.All(c => d.Game.Components.OfType<T>().Count(o => o.SprPosition == c) == 1);
         }
 
         [Fact]

@@ -76,7 +76,7 @@ namespace BattleCity.Tests
                 Assert.Equal(128f, player.SprPosition.X);
                 Assert.InRange(player.SprPosition.Y, 22 * 16 + 14, 23 * 16);
 
-                // One direction a frame: Up wins over Left while both are held.
+                // One direction a frame: Down wins over Left while both are held.
                 float y = player.SprPosition.Y;
                 d.Hold(Keys.Left, Keys.Down);
                 d.Step();
