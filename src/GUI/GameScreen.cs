@@ -281,7 +281,7 @@ namespace BattleCity.GUI
 
                 // Once three enemies have been spawned, a fourth waits until count, which rises by
                 // one per Update, reaches 400; the first three spawn on consecutive Updates.
-                if (numberOfEnemies == 3 && count >= 400)
+                else if (numberOfEnemies == 3 && count >= 400)
                 {
                     byte enemyType = enemyList[enemiesNumber];
 

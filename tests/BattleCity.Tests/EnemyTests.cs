@@ -60,6 +60,14 @@ namespace BattleCity.Tests
                 Assert.Equal(18, d.Game.Components.OfType<TankGUI>().Count());
                 Assert.True(d.StepUntil(() => !d.Game.Components.Contains(armoured), 3));
                 Assert.Equal(2, level.destroyedEnemies);
+
+                // Late in a level, two on the field and the 20th to come: it comes alone.
+                GameDriver.Set(level, "count", 400);
+                level.numberOfEnemies = 2;
+                level.enemiesNumber = 19;
+                d.Step();
+                Assert.Equal(20, level.enemiesNumber);
+                Assert.Equal(3, level.numberOfEnemies);
             }
         }
 
