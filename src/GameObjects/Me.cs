@@ -38,6 +38,7 @@ namespace BattleCity.GameObjects
 
         private List<Wall> _baseWalls;
         private List<Stone> _stoneBaseWalls;
+        private List<Stone> _stoneWalls = new List<Stone>(); // Bricks that the stone-base bonus made stone
 
         private SoundEffect _moveSound;
         private SoundEffect _engineSound;
@@ -286,22 +287,24 @@ namespace BattleCity.GameObjects
                     // Removing shifts the list down and the new Stone is appended at the end, so i
                     // steps back to check the element now at i.
                     Game.Components.Remove(temp);
-                    Game.Components.Add(new Stone(Game as BattleCityGame, _walls, new Vector2(temp.SprPosition.X / 16f, temp.SprPosition.Y / 16f)));
+                    Stone stone = new Stone(Game as BattleCityGame, _walls, new Vector2(temp.SprPosition.X / 16f, temp.SprPosition.Y / 16f));
+                    _stoneWalls.Add(stone);
+                    Game.Components.Add(stone);
                     i--;
                 }
             }
         }
 
         /// <summary>
-        /// Mirror of ChangeWallsIntoStone: every Stone component becomes a Wall again at the same
-        /// grid cell.
+        /// Mirror of ChangeWallsIntoStone: every Stone that it made becomes a Wall again at the same
+        /// grid cell; the map's own stone stays.
         /// </summary>
         private void ChangeWallsIntoBrick()
         {
             Texture2D _walls = Game.Content.Load<Texture2D>("wall");
             for (int i = 0; i < Game.Components.Count; i++)
             {
-                if (Game.Components[i].GetType() == typeof(Stone))
+                if (Game.Components[i].GetType() == typeof(Stone) && _stoneWalls.Contains(Game.Components[i] as Stone))
                 {
                     Stone temp = Game.Components[i] as Stone;
                     Game.Components.Remove(temp);
@@ -309,6 +312,7 @@ namespace BattleCity.GameObjects
                     i--;
                 }
             }
+            _stoneWalls.Clear();
         }
 
         private void GetInput()

@@ -170,6 +170,7 @@ namespace BattleCity.Tests
                 Later(player, "_stoneBaseTime", 20);
                 d.Step();
                 Assert.True(RingIs<Wall>(d));
+                Assert.Equal(stones - 1, d.Game.Components.OfType<Stone>().Count());
 
                 // 4: every enemy on the field is destroyed and scores; the bonus tank among them
                 // leaves a bonus at a free place, and driving over it takes it.
