@@ -51,6 +51,7 @@ namespace BattleCity.GameObjects
             _depth = depth;
 
             _sprTexture = sprTexture;
+            _sprRectangle = sprRectangle;
 
             // Bonus placement: keep picking random spots until one doesn't overlap stone, water or
             // the base. Overlapping a breakable wall is allowed.
@@ -59,9 +60,6 @@ namespace BattleCity.GameObjects
                 GetRandomPositionForBonus();
             } while (IsCollideWithNotBreakableObject());
 
-            // The collision test inside the loop reads _sprRectangle while it is still unset here,
-            // so sizes count as zero during placement.
-            _sprRectangle = sprRectangle;
             _scrBounds = new Rectangle(0, 0, 416, 416);
         }
 
