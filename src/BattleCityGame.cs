@@ -520,8 +520,8 @@ namespace BattleCity
         /// </summary>
         private void NewGameStart()
         {
-            // The objects of the stage that is replaced leave the field.
-            foreach (gBaseClass obj in Components.OfType<gBaseClass>().Where(c => !(c is Screen)).ToList())
+            // The objects of the stage that is replaced, and its two screens, leave the field.
+            foreach (gBaseClass obj in Components.OfType<gBaseClass>().Where(c => !(c is Screen) || c == cls || c == newGame).ToList())
                 obj.Dispose();
 
             cls = new ChangeLevelScreen(this, stageGui, font, levelNumber);
