@@ -9,7 +9,7 @@ namespace BattleCity.Tests
     public class DeathTests
     {
         [Fact]
-        public void J10_AnEnemyShellKillsTheTankWhichRespawnsWithoutUpgradesUntilNoLifeIsLeft()
+        public void AnEnemyShellKillsTheTankWhichRespawnsWithoutUpgradesUntilNoLifeIsLeft()
         {
             using (var d = new GameDriver())
             {

@@ -12,7 +12,7 @@ namespace BattleCity.Tests
     public class EnemyTests
     {
         [Fact]
-        public void J8_EnemiesSpawnInTurnAndScoreWhenKilledATypeFourTankAfterFourHits()
+        public void EnemiesSpawnInTurnAndScoreWhenKilledATypeFourTankAfterFourHits()
         {
             using (var d = new GameDriver())
             {
@@ -117,7 +117,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J9_EachBonusDoesItsWorkAndABonusTankDropsOne()
+        public void EachBonusDoesItsWorkAndABonusTankDropsOne()
         {
             using (var d = new GameDriver())
             {

@@ -17,7 +17,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J4_PlayShowsTheStageScreenAndSpaceStartsTheLevel()
+        public void PlayShowsTheStageScreenAndSpaceStartsTheLevel()
         {
             using (var d = new GameDriver())
             {
@@ -39,7 +39,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J5_TheFieldHoldsWhatTheLevelFileSays()
+        public void TheFieldHoldsWhatTheLevelFileSays()
         {
             using (var d = new GameDriver())
             {
@@ -62,7 +62,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J6_TheTankDrivesStopsFlushAtABrickAndStaysInTheField()
+        public void TheTankDrivesStopsFlushAtABrickAndStaysInTheField()
         {
             using (var d = new GameDriver())
             {
@@ -93,7 +93,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J7_ShellsBreakBricksStopAtStoneAndLeaveTheField()
+        public void ShellsBreakBricksStopAtStoneAndLeaveTheField()
         {
             using (var d = new GameDriver())
             {
@@ -135,7 +135,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J11_PStopsEverythingAndPAgainResumes()
+        public void PStopsEverythingAndPAgainResumes()
         {
             using (var d = new GameDriver())
             {
@@ -158,7 +158,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J12_EscapeShowsTheMenuAndPlayGoesBackIntoTheGame()
+        public void EscapeShowsTheMenuAndPlayGoesBackIntoTheGame()
         {
             using (var d = new GameDriver())
             {

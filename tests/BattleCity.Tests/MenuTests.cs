@@ -14,7 +14,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J1_StartsInA480x416WindowWithTheMenuSlidingUp()
+        public void StartsInA480x416WindowWithTheMenuSlidingUp()
         {
             using (var d = new GameDriver())
             {
@@ -36,7 +36,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J2_UpAndDownMoveTheSelectionAndWrapAround()
+        public void UpAndDownMoveTheSelectionAndWrapAround()
         {
             using (var d = new GameDriver())
             {
@@ -60,7 +60,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J3_EnterOnExitEndsTheProgram()
+        public void EnterOnExitEndsTheProgram()
         {
             using (var d = new GameDriver())
             {

@@ -45,7 +45,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J13_AClearedStageShowsItsResultsThenTheNextStageStarts()
+        public void AClearedStageShowsItsResultsThenTheNextStageStarts()
         {
             using (var d = new GameDriver())
             {
@@ -83,7 +83,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J14_AGameOverGoesThroughTheResultsAndTheGameOverScreenToTheMenuAndPlayStartsAfresh()
+        public void AGameOverGoesThroughTheResultsAndTheGameOverScreenToTheMenuAndPlayStartsAfresh()
         {
             using (var d = new GameDriver())
             {
@@ -122,7 +122,7 @@ namespace BattleCity.Tests
         }
 
         [Fact]
-        public void J15_ClearingTheLastStageShowsTheFinishScreen()
+        public void ClearingTheLastStageShowsTheFinishScreen()
         {
             using (var d = new GameDriver())
             {
