@@ -19,7 +19,7 @@ namespace BattleCity.GameObjects
         /// <summary>
         /// Keeps the death sequence from running more than once after IsAlive goes false.
         /// </summary>
-        private bool _flag;
+        private bool _isDeathHandled;
 
         public event EventHandler GameOver;
 
@@ -40,9 +40,9 @@ namespace BattleCity.GameObjects
 
         public override void Update(GameTime gameTime)
         {
-            if (!IsAlive && !_flag)
+            if (!IsAlive && !_isDeathHandled)
             {
-                _flag = true;
+                _isDeathHandled = true;
                 _dieSound.Play();
                 // Shifts up and left by 16 pixels, which centres a larger death animation on the
                 // 16-pixel base.

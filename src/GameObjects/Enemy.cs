@@ -63,11 +63,11 @@ namespace BattleCity.GameObjects
         /// </summary>
         int WhereToMove = 1;
 
-        bool _flag = true;
+        bool _canTurn = true;
         // Колличество шагов, которые можно сделать в свободном направлении
         int FreeMoveCount = 150;
 
-        bool _flag1;
+        bool _isProbeArmed;
 
         public int _iter;
 
@@ -366,12 +366,12 @@ namespace BattleCity.GameObjects
         /// <returns></returns>
         bool SimulateMove(Vector2 testPosition)
         {
-            bool _simflag1 = false;
+            bool isDone = false;
             Vector2 _direction;
 
             // Moves run on the real position, which is restored before returning. The caller sees
             // no net movement.
-            Vector2 _temp = SprPosition;
+            Vector2 startPosition = SprPosition;
 
             // Флаг перемещения в строну игрока.
             bool flag = false;
@@ -381,7 +381,7 @@ namespace BattleCity.GameObjects
             if (testPosition == new Vector2(-1, -1))
             {
                 // This loop ends only on a wall collision or on touching the player.
-                while (_simflag1 == false)
+                while (isDone == false)
                 {
                     _direction = SprPosition - _target.SprPosition;
 
@@ -406,13 +406,13 @@ namespace BattleCity.GameObjects
                     // Если есть коллизия со стеной, то выходим.
                     if (IsCollideWithWall(this) == true)
                     {
-                        _simflag1 = true;// Выходим
+                        isDone = true;// Выходим
                         flag = false;// Путь к цели закрыт
                     }
 
                     if (IsCollideWithObject(_target) == true)
                     {
-                        _simflag1 = true;// Выходим
+                        isDone = true;// Выходим
                         flag = true;// Путь к цели свободен
                     }
 
@@ -423,7 +423,7 @@ namespace BattleCity.GameObjects
                 // Each step covers 1/90 of the remaining distance, so the tank closes in
                 // geometrically. From 8 px away it needs about 390 iterations to get within 0.1
                 // px.
-                while (_simflag1 == false)
+                while (isDone == false)
                 {
                     _direction = SprPosition - testPosition;
 
@@ -447,13 +447,13 @@ namespace BattleCity.GameObjects
 
                     if (IsCollideWithWall(this) == true)
                     {
-                        _simflag1 = true;
+                        isDone = true;
                         flag = true;
                     }
 
                     if (CheckBounds() == true)
                     {
-                        _simflag1 = true;
+                        isDone = true;
                         flag = true;
                     }
 
@@ -461,14 +461,14 @@ namespace BattleCity.GameObjects
                     // px.
                     if ((Math.Abs(_direction.X) < 0.1) && (Math.Abs(_direction.Y) < 0.1))
                     {
-                        _simflag1 = true;
+                        isDone = true;
                         flag = false;
                     }
                 }
             }
 
             // The real position must be restored even though the simulated moves changed it.
-            SprPosition = _temp;
+            SprPosition = startPosition;
 
             return flag;
         }
@@ -751,34 +751,34 @@ namespace BattleCity.GameObjects
 
                             WallWalk(WhereToMove);
 
-                            // _flag allows at most one direction change per frame. Without it, 1
+                            // _canTurn allows at most one direction change per frame. Without it, 1
                             // would go to 3, then 2, then 4, and back to 1 in a single pass.
-                            _flag = true;
+                            _canTurn = true;
 
                             // On a wall or bound the tank turns: left to up, right to down, up to
                             // right, down to left.
                             if (IsCollideWithWall(this) || CheckBounds())
                             {
-                                _flag1 = true;
-                                if (WhereToMove == 1 && _flag == true)
+                                _isProbeArmed = true;
+                                if (WhereToMove == 1 && _canTurn == true)
                                 {
                                     WhereToMove = 3;
-                                    _flag = false;
+                                    _canTurn = false;
                                 }
-                                if (WhereToMove == 2 && _flag == true)
+                                if (WhereToMove == 2 && _canTurn == true)
                                 {
                                     WhereToMove = 4;
-                                    _flag = false;
+                                    _canTurn = false;
                                 }
-                                if (WhereToMove == 3 && _flag == true)
+                                if (WhereToMove == 3 && _canTurn == true)
                                 {
                                     WhereToMove = 2;
-                                    _flag = false;
+                                    _canTurn = false;
                                 }
-                                if (WhereToMove == 4 && _flag == true)
+                                if (WhereToMove == 4 && _canTurn == true)
                                 {
                                     WhereToMove = 1;
-                                    _flag = false;
+                                    _canTurn = false;
                                 }
 
                             }
@@ -788,13 +788,13 @@ namespace BattleCity.GameObjects
                             if (FreeMoveCount < 0)
                             {
                                 FreeMoveCount = _rnd.Next(20, 100);
-                                _flag1 = true;
+                                _isProbeArmed = true;
                             }
 
                             // Each probe tests the side 8 px away: right probes up, up probes
                             // left, left probes down, down probes right. A false result in point
                             // mode means that side is open, so the tank turns there.
-                            if (_flag == true && _flag1 == true)
+                            if (_canTurn == true && _isProbeArmed == true)
                             {
                                 if (WhereToMove == 2)
                                 {
@@ -802,16 +802,16 @@ namespace BattleCity.GameObjects
                                         SprPosition.Y - 8)))
                                     {
                                         WhereToMove = 3;
-                                        // Clearing _flag1 disarms the probes until the next wall
+                                        // Clearing _isProbeArmed disarms the probes until the next wall
                                         // hit or budget reset.
-                                        _flag1 = false;
-                                        _flag = false;
+                                        _isProbeArmed = false;
+                                        _canTurn = false;
                                     }
                                 }
 
                             }
 
-                            if (_flag == true && _flag1 == true)
+                            if (_canTurn == true && _isProbeArmed == true)
                             {
                                 if (WhereToMove == 3)
                                 {
@@ -820,13 +820,13 @@ namespace BattleCity.GameObjects
                                         SprPosition.Y)))
                                     {
                                         WhereToMove = 1;
-                                        _flag1 = false;
-                                        _flag = false;
+                                        _isProbeArmed = false;
+                                        _canTurn = false;
                                     }
                                 }
                             }
 
-                            if (_flag == true && _flag1 == true)
+                            if (_canTurn == true && _isProbeArmed == true)
                             {
                                 if (WhereToMove == 1)
                                 {
@@ -835,13 +835,13 @@ namespace BattleCity.GameObjects
                                         SprPosition.Y + 8)))
                                     {
                                         WhereToMove = 4;
-                                        _flag1 = false;
-                                        _flag = false;
+                                        _isProbeArmed = false;
+                                        _canTurn = false;
                                     }
                                 }
                             }
 
-                            if (_flag == true && _flag1 == true)
+                            if (_canTurn == true && _isProbeArmed == true)
                             {
                                 if (WhereToMove == 4)
                                 {
@@ -850,8 +850,8 @@ namespace BattleCity.GameObjects
                                         SprPosition.Y)))
                                     {
                                         WhereToMove = 2;
-                                        _flag1 = false;
-                                        _flag = false;
+                                        _isProbeArmed = false;
+                                        _canTurn = false;
                                     }
                                 }
                             }

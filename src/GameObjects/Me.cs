@@ -22,7 +22,7 @@ namespace BattleCity.GameObjects
 
         #region [Переменные]
         private bool _isMoveNow;
-        private bool _flag;
+        private bool _isDeathHandled;
         private bool _stoneBase;
         private bool _freezedEnemies;
         private bool _isDie;
@@ -459,7 +459,7 @@ namespace BattleCity.GameObjects
             _isShootNow = false;
             _isMultiShoot = false;
             _isSuper = false;
-            _flag = false;
+            _isDeathHandled = false;
             Skill = 0;
             ShootSpeed = 8f;
         }
@@ -558,12 +558,12 @@ namespace BattleCity.GameObjects
 
                 #endregion
 
-                // _flag makes Destroy run once per death; Reset clears it so the next death is
-                // processed again.
-                if (!IsAlive && !_flag) //проверка флага IsAlive
+                // _isDeathHandled makes Destroy run once per death; Reset clears it so the next death
+                // is processed again.
+                if (!IsAlive && !_isDeathHandled) //проверка флага IsAlive
                 {
                     Destroy(gameTime);
-                    _flag = true;
+                    _isDeathHandled = true;
                 }
 
                 #region [RESET]
