@@ -78,7 +78,7 @@ namespace BattleCity.GUI
         private Rectangle recSprite32 = new Rectangle(0, 0, 32, 32);
 
         public byte numberOfEnemies;
-        public byte enemiesNumber;        
+        public byte spawnedEnemies;        
         public byte destroyedEnemies;
         private byte posNum;
 
@@ -139,9 +139,8 @@ namespace BattleCity.GUI
             GSplashPos = new Vector2();
             OSplashPos = new Vector2();
 
-            // Centres the text across the play field only; the 64 pixels subtracted are the width
-            // of the side panel.
-            GSplashPos.X = OSplashPos.X = (_game.GameScreenSize.X - 64 - gameFont.MeasureString("GAME").X) / 2;
+            // Centres the text across the play field only; the side panel's width is subtracted.
+            GSplashPos.X = OSplashPos.X = (_game.GameScreenSize.X - BattleCityGame.InfoPanelSize - gameFont.MeasureString("GAME").X) / 2;
             // Text starts just below the bottom edge and rises into view from there.
             GSplashPos.Y = _game.GameScreenSize.Y + 2;
             OSplashPos.Y = GSplashPos.Y + gameFont.MeasureString("GAME").Y + 2;
@@ -260,7 +259,7 @@ namespace BattleCity.GUI
         private void AddEnemies()
         {
 
-            if (enemiesNumber < 20)
+            if (spawnedEnemies < 20)
             {
 
                 if (numberOfEnemies < 3)
@@ -268,14 +267,14 @@ namespace BattleCity.GUI
                     // enemyList is indexed by the number of enemies spawned so far, so the enemy
                     // line of the level file needs at least 20 digits or this throws once the
                     // index passes its end.
-                    byte enemyType = enemyList[enemiesNumber];
+                    byte enemyType = enemyList[spawnedEnemies];
 
                     // Cycles through the three spawn points left, middle and right; posNum is
                     // reset before use so it stays within 0..2.
                     if (posNum > 2)
                         posNum = 0;
                     Game.Components.Add(new Enemy(Game as BattleCityGame, ref enemySprite, enemiesPosition[posNum], enemyAnimList, enemyType, Game.Content.Load<SoundEffect>("Sounds/kill"), player, baseObj));                    
-                    posNum++; numberOfEnemies++; enemiesNumber++;
+                    posNum++; numberOfEnemies++; spawnedEnemies++;
                     
                 }
 
@@ -283,13 +282,13 @@ namespace BattleCity.GUI
                 // one per Update, reaches 400; the first three spawn on consecutive Updates.
                 else if (numberOfEnemies == 3 && count >= 400)
                 {
-                    byte enemyType = enemyList[enemiesNumber];
+                    byte enemyType = enemyList[spawnedEnemies];
 
                     if (posNum > 2)
                         posNum = 0;
 
                     Game.Components.Add(new Enemy(Game as BattleCityGame, ref enemySprite, enemiesPosition[posNum], enemyAnimList, enemyType, Game.Content.Load<SoundEffect>("Sounds/kill"), player, baseObj));
-                    posNum++; numberOfEnemies++; enemiesNumber++;                    
+                    posNum++; numberOfEnemies++; spawnedEnemies++;                    
                 }
             }
         }
@@ -302,10 +301,10 @@ namespace BattleCity.GUI
             Random random = new Random();
             // Picks one of the six bonus textures; the index is also passed to Bonus as its kind, so
             // bonusList order must match the kinds Bonus expects.
-            int pointY = random.Next(0, 6);
-            Texture2D txt = bonusList[pointY];
+            int index = random.Next(0, 6);
+            Texture2D txt = bonusList[index];
 
-            Game.Components.Add(new Bonus(Game as BattleCityGame, txt, pointY));
+            Game.Components.Add(new Bonus(Game as BattleCityGame, txt, index));
         }
 
         //  Метод добавления графического интерфейса

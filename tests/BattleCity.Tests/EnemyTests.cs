@@ -64,9 +64,9 @@ namespace BattleCity.Tests
                 // Late in a level, two on the field and the 20th to come: it comes alone.
                 GameDriver.Set(level, "count", 400);
                 level.numberOfEnemies = 2;
-                level.enemiesNumber = 19;
+                level.spawnedEnemies = 19;
                 d.Step();
-                Assert.Equal(20, level.enemiesNumber);
+                Assert.Equal(20, level.spawnedEnemies);
                 Assert.Equal(3, level.numberOfEnemies);
             }
         }

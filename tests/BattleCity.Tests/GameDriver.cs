@@ -81,7 +81,7 @@ namespace BattleCity.Tests
         {
             Press(Keys.Enter);
             if (!withEnemies)
-                Game.newGame.enemiesNumber = 20;
+                Game.newGame.spawnedEnemies = 20;
             Press(Keys.Space);
             Assert.True(StepUntil(() => Game.newGame.player != null));
         }
@@ -104,7 +104,7 @@ namespace BattleCity.Tests
         public List<Enemy> ThreeFrozenEnemies()
         {
             Assert.True(StepUntil(() => Enemies().Count == 3));
-            Game.newGame.enemiesNumber = 20;
+            Game.newGame.spawnedEnemies = 20;
             List<Enemy> enemies = Enemies();
             enemies.ForEach(e => e.Freeze());
             Assert.True(StepUntil(() => enemies.All(e => e._iter > 305)));

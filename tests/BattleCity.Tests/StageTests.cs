@@ -110,7 +110,7 @@ namespace BattleCity.Tests
 
                     d.Press(Keys.Enter);
                     d.Press(Keys.Space);
-                    d.Game.newGame.enemiesNumber = 20;
+                    d.Game.newGame.spawnedEnemies = 20;
                     Assert.True(d.StepUntil(() => d.Game.newGame.player != null));
                     Assert.NotSame(stage, d.Game.newGame);
                     Assert.True(d.Game.newGame.Visible);
