@@ -58,7 +58,7 @@ namespace BattleCity
         private List<Animation> baseAnimList;
         private List<Texture2D> mapTxt; // Список текстур блоков
         private List<SoundEffect> gameSounds; // Список звуков игры
-        private List<Texture2D> ifTxt; // GUI в игре
+        private List<Texture2D> infoTxt; // GUI в игре
         private List<Texture2D> hiList; // GUI в доске почета
 
         #endregion
@@ -165,13 +165,13 @@ namespace BattleCity
 
             #region infoTxt
 
-            ifTxt = new List<Texture2D>();
+            infoTxt = new List<Texture2D>();
             // Index order matters to GameScreen: back, tank, live, 1p, level.
-            ifTxt.Add(Content.Load<Texture2D>("gui/back"));
-            ifTxt.Add(Content.Load<Texture2D>("gui/tank"));
-            ifTxt.Add(Content.Load<Texture2D>("gui/live"));
-            ifTxt.Add(Content.Load<Texture2D>("gui/1p"));
-            ifTxt.Add(Content.Load<Texture2D>("gui/level"));
+            infoTxt.Add(Content.Load<Texture2D>("gui/back"));
+            infoTxt.Add(Content.Load<Texture2D>("gui/tank"));
+            infoTxt.Add(Content.Load<Texture2D>("gui/live"));
+            infoTxt.Add(Content.Load<Texture2D>("gui/1p"));
+            infoTxt.Add(Content.Load<Texture2D>("gui/level"));
 
             #endregion
 
@@ -539,7 +539,7 @@ namespace BattleCity
             // Every level gets a new GameScreen that shares the same content lists and
             // dictionaries loaded in LoadContent.
             newGame = new GameScreen(this, levelNumber, bonusList, animList, soundList, enemyAnimList, ShootSoundList,
-                ShootAnimList, baseAnimList, mapTxt, introSound, ifTxt, font);
+                ShootAnimList, baseAnimList, mapTxt, introSound, infoTxt, font);
             // These two events are the only ways out of a level, apart from Escape.
             newGame.LevelCompleted += OnLevelCompleted;
             newGame.GameOver += OnGameOver;
