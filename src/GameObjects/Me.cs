@@ -102,15 +102,13 @@ namespace BattleCity.GameObjects
         /// </summary>
         private void IsCollideWithBonus(GameTime time)
         {
-            Bonus tempBonus = null;
             for (int i = 0; i < Game.Components.Count; i++)
             {
                 if (Game.Components[i].GetType() == typeof(Bonus))
                 {
-                    gBaseClass tempObject = Game.Components[i] as gBaseClass;
-                    if (IsCollideWithObject(tempObject))
+                    Bonus tempBonus = Game.Components[i] as Bonus;
+                    if (IsCollideWithObject(tempBonus))
                     {
-                        tempBonus = tempObject as Bonus;
                         ApplyBonus(tempBonus, tempBonus.Type, time);
                     }
                 }
@@ -278,7 +276,7 @@ namespace BattleCity.GameObjects
         private void ChangeWallsIntoStone(GameTime time)
         {
             this._stoneBaseTime = time.TotalGameTime.TotalSeconds;
-            Texture2D _walls = Game.Content.Load<Texture2D>("stone");
+            Texture2D stoneTexture = Game.Content.Load<Texture2D>("stone");
             for (int i = 0; i < Game.Components.Count; i++)
             {
                 if (Game.Components[i].GetType() == typeof(Wall))
@@ -287,7 +285,7 @@ namespace BattleCity.GameObjects
                     // Removing shifts the list down and the new Stone is appended at the end, so i
                     // steps back to check the element now at i.
                     Game.Components.Remove(temp);
-                    Stone stone = new Stone(Game as BattleCityGame, _walls, new Vector2(temp.SprPosition.X / 16f, temp.SprPosition.Y / 16f));
+                    Stone stone = new Stone(Game as BattleCityGame, stoneTexture, new Vector2(temp.SprPosition.X / 16f, temp.SprPosition.Y / 16f));
                     _stoneWalls.Add(stone);
                     Game.Components.Add(stone);
                     i--;
@@ -301,14 +299,14 @@ namespace BattleCity.GameObjects
         /// </summary>
         private void ChangeWallsIntoBrick()
         {
-            Texture2D _walls = Game.Content.Load<Texture2D>("wall");
+            Texture2D wallTexture = Game.Content.Load<Texture2D>("wall");
             for (int i = 0; i < Game.Components.Count; i++)
             {
                 if (Game.Components[i].GetType() == typeof(Stone) && _stoneWalls.Contains(Game.Components[i] as Stone))
                 {
                     Stone temp = Game.Components[i] as Stone;
                     Game.Components.Remove(temp);
-                    Game.Components.Add(new Wall(Game as BattleCityGame, _walls, new Vector2(temp.SprPosition.X / 16f, temp.SprPosition.Y / 16f)));
+                    Game.Components.Add(new Wall(Game as BattleCityGame, wallTexture, new Vector2(temp.SprPosition.X / 16f, temp.SprPosition.Y / 16f)));
                     i--;
                 }
             }

@@ -98,35 +98,35 @@ namespace BattleCity.GameObjects
 
             // Only the first object found is handled; every branch and the final line break out of
             // the loop.
-            foreach (gBaseClass Object in components)
+            foreach (gBaseClass other in components)
             {
-                if (Object.GetType() == typeof(Rocket))
+                if (other.GetType() == typeof(Rocket))
                 {
                     // Another shell at exactly the same position stops the check with no effect.
-                    if (Object.SprPosition == this.SprPosition)
+                    if (other.SprPosition == this.SprPosition)
                         break;
                     _blockSound.Play();
                     if (Exploded != null)
                         Exploded(this, new EventArgs());
                     // The other shell explodes too, so that its tank may fire again.
-                    (Object as Rocket).Exploded(Object, new EventArgs());
+                    (other as Rocket).Exploded(other, new EventArgs());
                     break;
                 }
-                if (Object.GetType() == typeof(Wall))
+                if (other.GetType() == typeof(Wall))
                 {
                     _eraseSound.Play();
                     if (Exploded != null)
                         Exploded(this, new EventArgs());
-                    Object.Dispose();
+                    other.Dispose();
                     break;
                 }
-                if (Object.GetType() == typeof(Stone))
+                if (other.GetType() == typeof(Stone))
                 {
                     // A plain shell leaves stone in place but still explodes.
                     if (_isSuper)
                     {
                         _eraseSound.Play();
-                        Object.Dispose();
+                        other.Dispose();
                     }
                     else
                         _blockSound.Play();
@@ -135,28 +135,27 @@ namespace BattleCity.GameObjects
                         Exploded(this, new EventArgs());
                     break;
                 }
-                if (Object.GetType() == typeof(Base))
+                if (other.GetType() == typeof(Base))
                 {
                     _eraseSound.Play();
                     if (Exploded != null)
                         Exploded(this, new EventArgs());
                     // The base is killed rather than disposed.
-                    Object.Kill();
+                    other.Kill();
                     break;
                 }
                 // Only player shells hurt enemies and only enemy shells hurt the player, so enemy
                 // shells pass through other enemies and the loop ends without an explosion.
-                if (Object.GetType() == typeof(Enemy) && _shooter.GetType() == typeof(Me))
+                if (other.GetType() == typeof(Enemy) && _shooter.GetType() == typeof(Me))
                 {
-                    Enemy enemy = Object as Enemy;
-                    enemy.Kill();
+                    other.Kill();
                     if (Exploded != null)
                         Exploded(this, new EventArgs());
                     break;
                 }
-                if (Object.GetType() == typeof(Me) && _shooter.GetType() == typeof(Enemy))
+                if (other.GetType() == typeof(Me) && _shooter.GetType() == typeof(Enemy))
                 {
-                    Me me = Object as Me;
+                    Me me = other as Me;
                     // A player with _isGod set survives the hit, but the shell still explodes.
                     if (!me._isGod)
                         me.Kill();
