@@ -492,9 +492,6 @@ namespace BattleCity.GameObjects
         void SeekAndDestroy()
         {
 
-            // A local copy shadows the field; it holds the same reference.
-            Me _target = this._target;
-
             // The X and Y branches below can both run in one frame. The later branch wins for _dir
             // and the animation.
             _direct = SprPosition - _target.SprPosition;
@@ -719,7 +716,7 @@ namespace BattleCity.GameObjects
             // spawn timing depends on the frame rate, not on seconds.
             if (_iter <= 300)
             {
-                if (_iter <= 150)
+                if (_iter <= (byte)Constants.Enemy.Specific.Portal)
                 {
                     _sprite.PlayAnimation(_empty);
                 }
