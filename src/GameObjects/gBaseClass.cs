@@ -15,7 +15,7 @@ namespace BattleCity.GameObjects
         /// Overlap margin in pixels. Two sprites must overlap by more than 2 pixels before they
         /// count as colliding, so touching edges don't block movement.
         /// </summary>
-        private const float FreeCollisionIndex = 2.0f;
+        private const float FreeCollisionMargin = 2.0f;
 
         private Texture2D _sprTexture;
 
@@ -154,7 +154,7 @@ namespace BattleCity.GameObjects
         }
 
         /// <summary>
-        /// Edge overlap test shrunk by FreeCollisionIndex on the other object's side. An Enemy
+        /// Edge overlap test shrunk by FreeCollisionMargin on the other object's side. An Enemy
         /// whose _iter is 305 or less is ignored, which lets it spawn without blocking or being
         /// blocked.
         /// </summary>
@@ -165,10 +165,10 @@ namespace BattleCity.GameObjects
                 return false;
             }
 
-            return (SprPosition.X + _sprRectangle.Width > spr.SprPosition.X + FreeCollisionIndex) &&
-                   (SprPosition.X < spr.SprPosition.X + spr._sprRectangle.Width - FreeCollisionIndex) &&
-                   (SprPosition.Y + _sprRectangle.Height > spr.SprPosition.Y + FreeCollisionIndex) &&
-                   (SprPosition.Y < spr.SprPosition.Y + spr._sprRectangle.Height - FreeCollisionIndex);
+            return (SprPosition.X + _sprRectangle.Width > spr.SprPosition.X + FreeCollisionMargin) &&
+                   (SprPosition.X < spr.SprPosition.X + spr._sprRectangle.Width - FreeCollisionMargin) &&
+                   (SprPosition.Y + _sprRectangle.Height > spr.SprPosition.Y + FreeCollisionMargin) &&
+                   (SprPosition.Y < spr.SprPosition.Y + spr._sprRectangle.Height - FreeCollisionMargin);
         }
 
         public void MoveUp(float speed)
