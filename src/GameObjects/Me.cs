@@ -429,7 +429,8 @@ namespace BattleCity.GameObjects
         private void Destroy(GameTime time)
         {
             // GameOver fires only when no lives remain and a handler is attached; Lives is still
-            // decremented afterwards, so it goes to -1 and the respawn check in Update stops.
+            // decremented afterwards, so the byte wraps to 255 and the respawn check in Update
+            // (Lives <= 50) stops.
             if (this.Lives == 0 && this.GameOver != null)
             {
                 IsAlive = false;
