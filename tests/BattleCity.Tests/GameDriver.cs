@@ -129,25 +129,22 @@ namespace BattleCity.Tests
 
         public static T Get<T>(object target, string name)
         {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                if (f != null)
-                    return (T)f.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, name);
+            return (T)Field(target, name).GetValue(target);
         }
 
         public static void Set(object target, string name, object value)
+        {
+            Field(target, name).SetValue(target, value);
+        }
+
+        /// <summary>The named field of the object's class or of one of its bases.</summary>
+        private static FieldInfo Field(object target, string name)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
             {
                 FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
                 if (f != null)
-                {
-                    f.SetValue(target, value);
-                    return;
-                }
+                    return f;
             }
             throw new MissingFieldException(target.GetType().Name, name);
         }
