@@ -709,7 +709,7 @@ namespace BattleCity
                 // levelNumber is a byte. After 255 it wraps to 0.
                 levelNumber++;
                 // With no file for the next level the whole game is finished.
-                if (!System.IO.File.Exists(string.Format("Content/Levels/{0}.txt", levelNumber)))
+                if (!System.IO.File.Exists(GameScreen.LevelPath(levelNumber)))
                 {
                     finishScreen.Show();
                     return;

@@ -152,9 +152,17 @@ namespace BattleCity.GUI
             DestroyedEnemiesList = new List<byte>();                        
         }
 
+        /// <summary>
+        /// The file of the given level, relative to the game's working folder.
+        /// </summary>
+        public static string LevelPath(byte number)
+        {
+            return String.Format("Content/Levels/{0}.txt", number);
+        }
+
         private void ConstructLevel()
         {            
-            path = String.Format("Content/Levels/{0}.txt", levelNumber);
+            path = LevelPath(levelNumber);
 
             using (StreamReader sr = new StreamReader(path))
             {
